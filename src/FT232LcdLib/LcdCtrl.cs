@@ -122,7 +122,7 @@ namespace FT232LcdLib
 			if(row<0 || column<0){ return; }
 			// Row 1 starts at DDRAM 0x40, so row 1, column 3 gives 0x80|0x43 = 0xC3.
 			Cmd(LcdCmd.SET_DDRAM_ADRS|row*0x40+column);
-			columnIndex=column; //8x2で回り込みアドレスの自動的な計算に使用
+			columnIndex=row*8+column; //8x2で回り込みアドレスの自動的な計算に使用
 		}
 		//文字の書き込み
 		public void PutChar(char c)
@@ -182,11 +182,14 @@ namespace FT232LcdLib
 		{
 			if(id<0 || 7<id) {return;}
 			if(dots==null || dots.Length<8) {return;}
+			// The 8x2 jump stays off while the rows go to CGRAM, so no DDRAM address comes between them.
+			bool wrap=is8x2to16x1; is8x2to16x1=false;
 			for(int i=0; i<8; i++){
 				Cmd(LcdCmd.SET_CGRAM_ADRS|id<<3|i); //cgramの、IDを3bitシフトしたポインタに、以下のコードを入力する
 				// PutChar sends RS high, so each byte goes to CGRAM as one dot row of the glyph.
 				PutChar(dots[i]);
 			}
+			is8x2to16x1=wrap;
 		}
 		//1バイトを4bitづつの2つの送信する配列
 		byte[] cbuf=new byte[5];

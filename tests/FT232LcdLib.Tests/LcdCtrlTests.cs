@@ -94,8 +94,14 @@ namespace FT232LcdLib.Tests
 			lcd.DefChar(2, null);
 			lcd.DefChar(2, new byte[7]);
 			Assert.Empty(dev.Written);
+			var expected=Enumerable.Range(0, 8).SelectMany(i => new[]{ 0x50+i, 0x100|dots[i] }).ToList();
 			lcd.DefChar(2, dots);
-			Assert.Equal(Enumerable.Range(0, 8).SelectMany(i => new[]{ 0x50+i, 0x100|dots[i] }), Latched());
+			Assert.Equal(expected, Latched());
+			//8x2の回り込みでも、DDRAMアドレス指令を挟まない
+			lcd.Is8x2to16x1=true;
+			dev.Written.Clear();
+			lcd.DefChar(2, dots);
+			Assert.Equal(expected, Latched());
 		}
 
 		[Fact]
